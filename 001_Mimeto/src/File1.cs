@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using SYVERIO.Connectivity.Mimeto.Client.Devices.ContinuaUsb;
+using SYVERIO.Connectivity.Mimeto.SharedObjects.Framework.Devices.ContinuaUsb;
 using SYVERIO.Connectivity.Mimeto.SharedObjects.DeviceDescriptions;
 
 namespace Mimeto
@@ -178,7 +178,7 @@ namespace Mimeto
         /// <summary>
         /// Managed state of the adapter.
         /// </summary>
-        private AdapterPrivate m_private;
+        private AdapterPrivate m_private = new AdapterPrivate();
 
         /// <summary>
         /// Enters the connection lock.
@@ -208,6 +208,16 @@ namespace Mimeto
         /// Managed state of the device.
         /// </summary>
         private DevicePrivate m_private;
+
+        /// <summary>
+        /// Wraps the given device, which may be null, and its description.
+        /// </summary>
+        public Device(IContinuaUsbDevice device, IContinuaUsbDeviceDescription description)
+        {
+            m_private = new DevicePrivate();
+            m_private.device = device;
+            m_private.description = description;
+        }
 
         /// <summary>
         /// True when a device is attached to this object.

@@ -25,5 +25,13 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities
         HandleUnrecoverableErrors,
         RepondAppropriatelyToFastUserSwitch,
         MIMETOIconAndCurrentStatus,
+        CAT_2_Status,
+        Errors,
+        CAT_3_Configuration,
+        CONTINUACOMM,
+        CONTINUA_USB_DEVICES,
+        MIMETO_RAW_DATA,
+        CLASSICACM_RAWDATA,
+        ACMCOMM,
     }
 }

@@ -195,7 +195,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.ConfigSystem
             {
                 // Files are looked up in a Configuration folder next to the executing assembly,
                 // not relative to the working directory.
-                doc.Load(GetAbsolutePath(@"Configuration\" + name));
+                doc.Load(GetAbsolutePath(Path.Combine("Configuration", name)));
             }
             catch (UnauthorizedAccessException ex)
             {

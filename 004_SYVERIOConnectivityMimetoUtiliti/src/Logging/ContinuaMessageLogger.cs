@@ -1,6 +1,5 @@
 using System;
 using SYVERIO.Common;
-using SYVERIO.Common.Storage;
 
 namespace SYVERIO.Connectivity.Mimeto.Utilities.Logging
 {

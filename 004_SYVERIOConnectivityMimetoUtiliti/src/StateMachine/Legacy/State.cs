@@ -2,7 +2,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Timers;
-using SYVERIO.Common.CollectionsGeneric;
 
 namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 using System.Timers;
-using SYVERIO.Common.CollectionsGeneric;
 
 namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
 {
