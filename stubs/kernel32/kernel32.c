@@ -3,8 +3,11 @@
  * declares, for machines that lack Windows. Each named mutex is a POSIX named semaphore of value 1.
  * Windows conventions are kept: UTF-16 names, a null handle for failure, BOOL as int, and
  * WaitForSingleObject answering 0 when taken, 0x102 on time-out and 0xFFFFFFFF for a bad handle.
- * A mutex is owned by the thread that took it, which may take it again, and a name is gone once
- * the last handle to it that this process holds is closed.
+ * A mutex is owned by the thread that took it, which may take it again. Beside each mutex's
+ * semaphore ("/m" and the name) a second one ("/c" and the name) counts the processes that hold a
+ * handle to it; opening and closing run under the global semaphore LOCK_NAME, and a name is gone
+ * once the last handle to it in any process is closed. A process that ends without closing its
+ * handles leaves the name behind, which Windows would clean up.
  * Built by the tests project as libkernel32.dll.so.
  */
 #include <errno.h>
@@ -22,11 +25,13 @@
 #define WAIT_TIMEOUT 0x00000102u
 #define WAIT_FAILED 0xFFFFFFFFu
 #define INFINITE 0xFFFFFFFFu
+#define LOCK_NAME "/kernel32.mutexes"
 
 typedef struct
 {
     char name[256];
     sem_t *sem;
+    sem_t *processes;
     int handles;
     pthread_t owner;
     int depth;
@@ -36,15 +41,18 @@ static named_mutex mutexes[MAX_MUTEXES];
 /* Handle n + 1 refers to mutexes[handles[n] - 1]; 0 marks a free slot. */
 static int handles[MAX_HANDLES];
 static pthread_mutex_t table_lock = PTHREAD_MUTEX_INITIALIZER;
+/* Global semaphore of value 1 under which any process opens or closes a name; taken under table_lock. */
+static sem_t *global_lock = SEM_FAILED;
 
 uint32_t WaitForSingleObject(void *handle, uint32_t milliseconds);
 
-/* Turns a UTF-16 name into a POSIX semaphore name: a leading slash and no other. */
+/* Turns a UTF-16 name into the mutex's POSIX semaphore name: "/m" and no other slash. */
 static int semaphore_name(const uint16_t *name, char *out, size_t size)
 {
     static const unsigned char lead[] = { 0, 0, 0xC0, 0xE0, 0xF0 };
-    size_t length = 1;
+    size_t length = 2;
     out[0] = '/';
+    out[1] = 'm';
     for (; name != NULL && *name != 0; ++name)
     {
         uint32_t c = *name;
@@ -74,7 +82,30 @@ static int semaphore_name(const uint16_t *name, char *out, size_t size)
         length += n;
     }
     out[length] = '\0';
-    return length > 1;
+    return length > 2;
+}
+
+/* The name of the semaphore that counts the processes holding the named mutex. */
+static void processes_name(const char *sem_name, char *out)
+{
+    strcpy(out, sem_name);
+    out[1] = 'c';
+}
+
+static int lock_global(void)
+{
+    if (global_lock == SEM_FAILED)
+    {
+        global_lock = sem_open(LOCK_NAME, O_CREAT, 0600, 1);
+    }
+    if (global_lock == SEM_FAILED)
+    {
+        return 0;
+    }
+    while (sem_wait(global_lock) != 0 && errno == EINTR)
+    {
+    }
+    return 1;
 }
 
 /* Gives out a handle to the named semaphore, creating it when asked; NULL on failure. */
@@ -106,16 +137,26 @@ static void *open_handle(const uint16_t *name, int create)
             slot = i;
         }
     }
-    if (slot >= 0 && index < 0 && free_index >= 0)
+    if (slot >= 0 && index < 0 && free_index >= 0 && lock_global())
     {
+        char count_name[256];
+        processes_name(sem_name, count_name);
         sem_t *sem = create ? sem_open(sem_name, O_CREAT, 0600, 1) : sem_open(sem_name, 0);
-        if (sem != SEM_FAILED)
+        sem_t *processes = sem != SEM_FAILED ? sem_open(count_name, O_CREAT, 0600, 0) : SEM_FAILED;
+        if (processes != SEM_FAILED)
         {
+            sem_post(processes);
             index = free_index;
             snprintf(mutexes[index].name, sizeof mutexes[index].name, "%s", sem_name);
             mutexes[index].sem = sem;
+            mutexes[index].processes = processes;
             mutexes[index].depth = 0;
         }
+        else if (sem != SEM_FAILED)
+        {
+            sem_close(sem);
+        }
+        sem_post(global_lock);
     }
     void *handle = NULL;
     if (slot >= 0 && index >= 0)
@@ -230,10 +271,21 @@ int CloseHandle(void *handle)
     if (mutex != NULL)
     {
         handles[(intptr_t)handle - 1] = 0;
-        if (--mutex->handles == 0)
+        if (--mutex->handles == 0 && lock_global())
         {
+            int others = 0;
+            sem_trywait(mutex->processes);
+            sem_getvalue(mutex->processes, &others);
             sem_close(mutex->sem);
-            sem_unlink(mutex->name);
+            sem_close(mutex->processes);
+            if (others == 0)
+            {
+                char count_name[256];
+                processes_name(mutex->name, count_name);
+                sem_unlink(mutex->name);
+                sem_unlink(count_name);
+            }
+            sem_post(global_lock);
         }
     }
     pthread_mutex_unlock(&table_lock);
