@@ -34,9 +34,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
                 throw new StateMachineException("Common Ancestor Not Found");
             }
             
-            // This compares the exact type, so a subclass of State that is also the common
-            // ancestor is not caught here.
-            if (nextVertex.GetType() == typeof(State) && ReferenceEquals(commonAncestor, nextVertex))
+            if (nextVertex is State && ReferenceEquals(commonAncestor, nextVertex))
             {
                 throw new ArgumentException("Transition from an Entry Point CANNOT be to the containing composite state", "nextVertex");
             }
