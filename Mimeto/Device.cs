@@ -1,4 +1,3 @@
-using System;
 using SYVERIO.Connectivity.Mimeto.SharedObjects.Framework.Devices.ContinuaUsb;
 using SYVERIO.Connectivity.Mimeto.SharedObjects.DeviceDescriptions;
 
@@ -37,7 +36,7 @@ namespace Mimeto
         /// </summary>
         public bool InUse()
         {
-            return ((IDeviceDescription)m_private.description).InUse;
+            return m_private.description.InUse;
         }
 
         /// <summary>
@@ -45,10 +44,9 @@ namespace Mimeto
         /// </summary>
         public bool IsSameDevice(IContinuaUsbDevice device)
         {
-            IContinuaUsbDeviceDescription description = device.Description;
             // Equality is decided by the stored description's own Equals, so the stored
             // description is the one whose rules apply.
-            return ((IEquatable<IContinuaUsbDeviceDescription>)m_private.description).Equals(description);
+            return m_private.description.Equals(device.Description);
         }
 
         /// <summary>
@@ -56,7 +54,7 @@ namespace Mimeto
         /// </summary>
         public bool IsSameDevice(IContinuaUsbDeviceDescription description)
         {
-            return ((IEquatable<IContinuaUsbDeviceDescription>)m_private.description).Equals(description);
+            return m_private.description.Equals(description);
         }
 
         /// <summary>
@@ -64,12 +62,11 @@ namespace Mimeto
         /// </summary>
         public bool UpdateDescription(IContinuaUsbDeviceDescription description)
         {
-            DevicePrivate devicePrivate = m_private;
             // The new description is taken only when it compares equal to the stored one; it can
             // still differ in fields the equality ignores, such as the in-use state.
-            if (((IEquatable<IContinuaUsbDeviceDescription>)devicePrivate.description).Equals(description))
+            if (m_private.description.Equals(description))
             {
-                devicePrivate.description = description;
+                m_private.description = description;
                 return true;
             }
             return false;

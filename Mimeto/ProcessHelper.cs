@@ -27,7 +27,7 @@ namespace Mimeto
                 if (pattern.IsMatch(processes[i].ProcessName))
                 {
                     // The count starts at zero and stays zero when no instance runs.
-                    count = count + 1u;
+                    ++count;
                 }
             }
             return count;
