@@ -1,6 +1,3 @@
-using System;
-using System.Text;
-
 namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
 {
     using System;
@@ -26,7 +23,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
         /// and the parent must already exist there; both are checked by the engine and a failure
         /// throws out of the constructor.
         /// </summary>
-        protected State(string name, string parentName, Action entryAction, Action exitAction, SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy.StateMachineEngine sm)
+        protected State(string name, string parentName, Action entryAction, Action exitAction, Legacy.StateMachineEngine sm)
             : base(name, parentName, sm)
         {
             sm.AddState(name, Vertex.Convert(entryAction), Vertex.Convert(exitAction), parentName);
@@ -155,31 +152,23 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
             if (string.IsNullOrEmpty(name))
                 throw new ArgumentException("State name is null or empty.", "name");
 
-            State<TEvent> s = new State<TEvent>(name, this._name, entry, exit, this._sm);
-
-            return s;
+            return new State<TEvent>(name, this._name, entry, exit, this._sm);
         }
 
         // Vertices
         public Choice CreateChoice()
         {
-            Choice c = new Choice(CreateVertexName("Choice"), this._name, _sm);
-
-            return c;
+            return new Choice(CreateVertexName("Choice"), this._name, _sm);
         }
 
         public EntryPoint CreateEntryPoint()
         {
-            EntryPoint ep = new EntryPoint(CreateVertexName("EntryPoint"), this._name, this._sm);
-
-            return ep;
+            return new EntryPoint(CreateVertexName("EntryPoint"), this._name, this._sm);
         }
 
         public ExitPoint CreateExitPoint()
         {
-            ExitPoint ep = new ExitPoint(CreateVertexName("ExitPoint"), this._name, this._sm);
-
-            return ep;
+            return new ExitPoint(CreateVertexName("ExitPoint"), this._name, this._sm);
         }
 
         private string CreateVertexName(string vertexType)

@@ -30,7 +30,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
         /// <summary>
         /// The queue of events pending processing.
         /// </summary>
-        private readonly Queue<SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy.EventTrigger> _pendingEvents = new Queue<SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy.EventTrigger>();
+        private readonly Queue<EventTrigger> _pendingEvents = new Queue<EventTrigger>();
         private volatile bool _disposed;
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
 
         public void TriggerEvent(TEvent eventId, object data)
         {
-            var newTrigger = new SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy.EventTrigger((int) (object) eventId, data);
+            var newTrigger = new EventTrigger((int) (object) eventId, data);
             Trigger(newTrigger);
         }
         #endregion
@@ -98,7 +98,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
         /// Trigger an event to advance the state machine.
         /// </summary>
         /// <param name="newTrigger">Event trigger</param>
-        private void Trigger(SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy.EventTrigger newTrigger)
+        private void Trigger(EventTrigger newTrigger)
         {
             // After disposal new events are dropped silently; an in-progress drain still finishes
             // its queue.

@@ -55,9 +55,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
         {
             // A null delegate maps to null, so an absent guard or action stays absent in the
             // legacy engine.
-            ActionFunction converted = a == null ? null : new ActionFunction(a.Invoke);
-
-            return converted;
+            return a == null ? null : new ActionFunction(a.Invoke);
         }
 
         /// <summary>
@@ -67,9 +65,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine
         /// <returns>A new <c>GuardFunction</c> corresponding to the <c>Guard</c>.</returns>
         protected static GuardFunction Convert(Guard g)
         {
-            GuardFunction converted = g == null ? null : new GuardFunction(g.Invoke);
-
-            return converted;
+            return g == null ? null : new GuardFunction(g.Invoke);
         }
     }
 }

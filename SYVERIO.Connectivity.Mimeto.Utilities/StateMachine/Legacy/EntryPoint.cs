@@ -40,8 +40,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
             }
             
             // The containing state must be the common ancestor, which keeps the target inside it.
-            // The cast assumes the parent is a State, which the constructor enforces.
-            if (!ReferenceEquals(((State)ParentVertex), commonAncestor))
+            if (!ReferenceEquals(ParentVertex, commonAncestor))
             {
                 throw new ArgumentException("Transition from an Entry Point MUST be to a vertex IN the containing composite state", "nextVertex");
             }

@@ -190,8 +190,8 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
             AfterTransition transitionRef =
                 new AfterTransition(null, action, nextVertex);
             transitionList.Add(transitionRef);
-            _stateTimerInterval = interval; ;
-            _timeoutHandler = timeoutHandler; ;
+            _stateTimerInterval = interval;
+            _timeoutHandler = timeoutHandler;
             _afterTransitionRef = transitionRef;
         }
         ///

@@ -521,7 +521,7 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
                         //from a non self state, we need to execute all
                         //exit states by assigning ParentVsertex to source vertex
                         if (transition.NextVertex.GetType() == typeof(State) &&
-                            ((State)transition.NextVertex) == searchState &&
+                            transition.NextVertex == searchState &&
                             searchState.IsComposite)
                         {
                             ExecuteExitActions(_currentState, searchState);
@@ -538,7 +538,6 @@ namespace SYVERIO.Connectivity.Mimeto.Utilities.StateMachine.Legacy
                             //and try to find a destination from there.
                             if (destinationVertex.GetType() != typeof(State))
                             {
-                                transition = null;
                                 transition = destinationVertex.FindTransition();
                                 if (transition == null &&
                                     destinationVertex.GetType() != typeof(State))
